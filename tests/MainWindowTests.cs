@@ -1,4 +1,8 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Drawing;
 using Microsoft.Win32;
 using Telerik.WinControls.UI;
 using Xunit;
@@ -20,7 +24,6 @@ namespace BluStack.Tests
         [Fact]
         public void FirstStartWritesTheDefaultsAndALaterStartRestoresTheSavedSettings()
         {
-            Registry.LocalMachine.DeleteSubKeyTree("Software\\Welsabex", false);
             long mark = Ui.Mark();
             Ui.RunProgram(delegate (WSControllerForm form)
             {
@@ -49,7 +52,7 @@ namespace BluStack.Tests
                 Assert.True(Ui.Get<RadCheckBox>(form, "rBtnConnectable").IsChecked);
                 Assert.True(Ui.Get<RadCheckBox>(form, "rBtnPairable").IsChecked);
                 Assert.True(Ui.Get<RadRadioButton>(form, "rBtnSecMode3").IsChecked);
-            });
+            }, true);
             said = Ui.StandInSaid(mark);
             Assert.Contains("DevicePairable", said);
             Assert.Contains("SetSecurityMode(3)", said);
@@ -123,6 +126,187 @@ namespace BluStack.Tests
                 Ui.Click(Ui.Get<RadCheckBox>(form, "rBtnSendVCard"));
                 String said = Ui.StandInSaid(mark);
                 Assert.True(said.IndexOf("SetVCardPull(1)") >= 0 && said.IndexOf("SetVCardPull(1)") < said.IndexOf("SetVCardPull(0)"), said);
+            });
+        }
+
+        private static readonly String[] Addresses = { "00:1B:DC:0F:31:A2", "00:0D:3C:52:8E:17", "00:21:FE:A4:6B:C9" };
+        private static readonly String[] Names = { "Bob Laptop", "Carol Headset", "Alice Phone" };
+
+        private static String[] Listed(RadListBox list)
+        {
+            return ((ListBox)list).Items.Cast<RadListBoxItem>().Select(item => item.Text).ToArray();
+        }
+
+        // Discovers the devices of the world and selects one of them.
+        private static void DiscoverAndSelect(WSControllerForm form, int device)
+        {
+            RadButton discover = Ui.Get<RadButton>(form, "rBtnDiscover");
+            Ui.Click(discover);
+            Ui.Until(() => discover.Text == "Discover" && discover.Enabled);
+            Ui.Get<RadListBox>(form, "rListDiscoveredDevices").SelectedIndex = device;
+        }
+
+        [Fact]
+        public void DiscoverListsTheAddressesThenTheNames()
+        {
+            Ui.RunProgram(delegate (WSControllerForm form)
+            {
+                RadButton discover = Ui.Get<RadButton>(form, "rBtnDiscover");
+                RadListBox list = Ui.Get<RadListBox>(form, "rListDiscoveredDevices");
+                Ui.Click(discover);
+                Assert.False(list.Enabled);
+                Ui.Until(() => Listed(list).Length == 3);
+                Assert.Equal(Addresses, Listed(list));
+                Assert.Equal("Cancel", discover.Text);
+                Ui.Until(() => discover.Text == "Discover");
+                Assert.Equal(Names, Listed(list));
+                Assert.True(list.Enabled && discover.Enabled && Ui.Get<GroupBox>(form, "gBDiscoverable").Enabled);
+            });
+        }
+
+        [Fact]
+        public void ALimitedInquiryListsOnlyTheLimitedDiscoverableDevice()
+        {
+            Ui.RunProgram(delegate (WSControllerForm form)
+            {
+                Ui.Click(Ui.Get<RadRadioButton>(form, "rBtnLimitedDiscoverable"));
+                long mark = Ui.Mark();
+                DiscoverAndSelect(form, 0);
+                Assert.Contains("DeviceInquiry(limited): 1 found", Ui.StandInSaid(mark));
+                Assert.Equal(new[] { "Alice Phone" }, Listed(Ui.Get<RadListBox>(form, "rListDiscoveredDevices")));
+            });
+        }
+
+        [Fact]
+        public void CancelStopsTheNameDiscovery()
+        {
+            Ui.RunProgram(delegate (WSControllerForm form)
+            {
+                RadButton discover = Ui.Get<RadButton>(form, "rBtnDiscover");
+                RadListBox list = Ui.Get<RadListBox>(form, "rListDiscoveredDevices");
+                Ui.Click(discover);
+                Ui.Until(() => discover.Text == "Cancel");
+                Ui.Click(discover);
+                Ui.Until(() => discover.Text == "Discover" && discover.Enabled);
+                Assert.Equal(Addresses[2], list.Items[2].Text);
+                Assert.True(list.Enabled);
+            });
+        }
+
+        [Fact]
+        public void NoDeviceFoundGivesEveryControlBack()
+        {
+            String empty = Path.Combine(Ui.Root, "nobody");
+            Directory.CreateDirectory(empty);
+            Environment.SetEnvironmentVariable("BLUSTACK_DEVICES", empty);
+            try
+            {
+                Ui.RunProgram(delegate (WSControllerForm form)
+                {
+                    RadButton discover = Ui.Get<RadButton>(form, "rBtnDiscover");
+                    Ui.Click(discover);
+                    Assert.False(discover.Enabled);
+                    Ui.Until(() => discover.Enabled);
+                    Assert.Empty(Listed(Ui.Get<RadListBox>(form, "rListDiscoveredDevices")));
+                    foreach (String control in new[] { "gBConnectability", "gBDiscoverable", "gBSecurityModes", "rListDiscoveredDevices" })
+                    {
+                        Assert.True(Ui.Get<Control>(form, control).Enabled, control);
+                    }
+                    Assert.Equal("Discover", discover.Text);
+                });
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BLUSTACK_DEVICES", Path.Combine(Ui.World, "devices"));
+            }
+        }
+
+        [Fact]
+        public void PropertiesShowTheDecodedClassOfTheSelectedDevice()
+        {
+            Ui.RunProgram(delegate (WSControllerForm form)
+            {
+                DiscoverAndSelect(form, 2);
+                String[] shown = null;
+                Image icon = null;
+                Ui.OnDialog(delegate (Form dialog)
+                {
+                    shown = new[] { "lblAddressValue", "lblNameValue", "lblClassOfDeviceValue", "lblServiceClassesValue", "lblDeviceTypeValue" }
+                        .Select(label => Ui.Get<Label>(dialog, label).Text).ToArray();
+                    icon = Ui.Get<PictureBox>(dialog, "pbDeviceIcon").Image;
+                    Ui.Press(dialog, "OK");
+                });
+                Ui.Click(Ui.Get<ToolStripMenuItem>(form, "propertiesToolStripMenuItem"));
+                Assert.Equal(new[] { Addresses[2], "Alice Phone", "5A:22:0C", "[Telephony] [Object Transfer] [Capturing] [Networking] Limited Discoverable Mode ", "Smart Phone" }, shown);
+                Assert.NotNull(icon);
+            });
+        }
+
+        [Fact]
+        public void SendFilePushesTheChosenFileToTheDevice()
+        {
+            String file = Path.Combine(Ui.Root, "photo.txt");
+            File.WriteAllText(file, "a picture, in words");
+            Ui.RunProgram(delegate (WSControllerForm form)
+            {
+                DiscoverAndSelect(form, 1);
+                Ui.OnDialog(delegate (Form dialog)
+                {
+                    Ui.Find<ComboBox>(dialog, box => box.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                    DateTime typed = DateTime.Now;
+                    Ui.Until(() => DateTime.Now > typed.AddSeconds(1));
+                    Ui.Press(dialog, "Open");
+                });
+                Ui.Click(Ui.Get<ToolStripMenuItem>(form, "sendFileToolStripMenuItem"));
+                Assert.Equal("Sending File...", Ui.Get<RadLabel>(form, "rLblStatus").Text);
+                Ui.Until(() => Ui.Get<RadLabel>(form, "rLblStatus").Text == "Ready");
+                Assert.Equal("a picture, in words", File.ReadAllText(Path.Combine(Ui.World, "devices", "headset", "inbox", "photo.txt")));
+            });
+        }
+
+        [Fact]
+        public void PullReceivesTheDevicesBusinessCard()
+        {
+            Ui.RunProgram(delegate (WSControllerForm form)
+            {
+                DiscoverAndSelect(form, 2);
+                Ui.Click(Ui.Get<ToolStripMenuItem>(form, "pullToolStripMenuItem"));
+                Assert.Equal(File.ReadAllText(Path.Combine(Ui.World, "devices", "phone", "card.vcf")), File.ReadAllText(Path.Combine(Ui.World, "share", "Alice Phone.vcf")));
+                Assert.Equal("Ready", Ui.Get<RadLabel>(form, "rLblStatus").Text);
+            });
+        }
+
+        [Fact]
+        public void ExchangeSendsTheOwnCardAndReceivesTheDevicesCard()
+        {
+            Ui.RunProgram(delegate (WSControllerForm form)
+            {
+                DiscoverAndSelect(form, 0);
+                Ui.Click(Ui.Get<ToolStripMenuItem>(form, "echangeToolStripMenuItem"));
+                Assert.Equal(File.ReadAllText(Path.Combine(Ui.World, "share", "own.vcf")), File.ReadAllText(Path.Combine(Ui.World, "devices", "computer", "inbox", "own.vcf")));
+                Assert.Equal(File.ReadAllText(Path.Combine(Ui.World, "devices", "computer", "card.vcf")), File.ReadAllText(Path.Combine(Ui.World, "share", "Bob Laptop.vcf")));
+            });
+        }
+
+        [Fact]
+        public void FTPClientOpensItsDialogForTheSelectedDevice()
+        {
+            Ui.RunProgram(delegate (WSControllerForm form)
+            {
+                DiscoverAndSelect(form, 0);
+                String device = null;
+                Ui.OnDialog(delegate (Form dialog)
+                {
+                    if (dialog is FTPClientForm)
+                    {
+                        device = Ui.Get<RadTextBox>(dialog, "radTxtRemoteDevice").Text;
+                        Ui.Answer("Yes");
+                        dialog.Close();
+                    }
+                });
+                Ui.Click(Ui.Get<ToolStripMenuItem>(form, "FTPClientToolStripMenuItem"));
+                Assert.Equal("Bob Laptop", device);
+                Assert.Equal("Ready", Ui.Get<RadLabel>(form, "rLblStatus").Text);
             });
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -8,6 +9,7 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -19,7 +21,9 @@ namespace BluStack.Tests
     // printed on standard error.
     static class Ui
     {
-        public static readonly String Root = Path.Combine(Path.GetTempPath(), "blustack-tests-" + Process.GetCurrentProcess().Id);
+        public static readonly String Root = Path.Combine(Path.GetTempPath(), "blustack-tests");
+        // A copy of the stand-in's sample world in stubs/world, for the tests to change.
+        public static readonly String World = Path.Combine(Root, "world");
         private static readonly String standInLog = Path.Combine(Root, "stderr.log");
 
         [DllImport("libc")]
@@ -30,23 +34,59 @@ namespace BluStack.Tests
 
         static Ui()
         {
+            if (Directory.Exists(Root))
+            {
+                Directory.Delete(Root, true);
+            }
             Directory.CreateDirectory(Root);
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
+            CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "world"), World);
+            Environment.SetEnvironmentVariable("BLUSTACK_DEVICES", Path.Combine(World, "devices"));
+            Environment.SetEnvironmentVariable("BLUSTACK_SHARE", Path.Combine(World, "share"));
             // O_WRONLY | O_CREAT | O_APPEND, 0644
             dup2(open(standInLog, 0x441, 420), 2);
+            Thread thread = new Thread(delegate ()
+            {
+                foreach (Action test in tests.GetConsumingEnumerable())
+                {
+                    test();
+                }
+            });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
         }
 
-        // Runs the program's own start on a UI thread, and the test inside its message loop.
-        public static void RunProgram(Action<WSControllerForm> test)
+        private static void CopyFolder(String from, String to)
         {
+            Directory.CreateDirectory(to);
+            foreach (String file in Directory.GetFiles(from))
+            {
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            }
+            foreach (String folder in Directory.GetDirectories(from))
+            {
+                CopyFolder(folder, Path.Combine(to, Path.GetFileName(folder)));
+            }
+        }
+
+        // Runs the program's own start, with the settings of its first start unless told to keep them,
+        // and the test inside its message loop.
+        public static void RunProgram(Action<WSControllerForm> test, bool keepSettings = false)
+        {
+            if (!keepSettings)
+            {
+                Registry.LocalMachine.DeleteSubKeyTree("Software\\Welsabex", false);
+            }
             Run(delegate
             {
                 Exception failure = null;
+                List<Form> earlier = Application.OpenForms.Cast<Form>().ToList();
                 EventHandler idle = null;
                 idle = delegate
                 {
                     Application.Idle -= idle;
-                    WSControllerForm form = Application.OpenForms.OfType<WSControllerForm>().Single();
+                    WSControllerForm form = Application.OpenForms.Cast<Form>().Except(earlier).OfType<WSControllerForm>().Single();
                     try
                     {
                         test(form);
@@ -55,7 +95,9 @@ namespace BluStack.Tests
                     {
                         failure = e;
                     }
-                    form.Close();
+                    Application.ExitThread();
+                    // the window only hides on closing: its timers stop with its components
+                    Get<System.ComponentModel.IContainer>(form, "components").Dispose();
                 };
                 Application.Idle += idle;
                 typeof(WSControllerForm).Assembly.EntryPoint.Invoke(null, null);
@@ -66,24 +108,32 @@ namespace BluStack.Tests
             });
         }
 
+        private static readonly BlockingCollection<Action> tests = new BlockingCollection<Action>();
+        private static readonly List<System.Windows.Forms.Timer> dialogHandlers = new List<System.Windows.Forms.Timer>();
+
+        // Runs the test on the one UI thread of the whole run: Mono's WindowsFormsSynchronizationContext
+        // posts to the thread that first made one.
         public static void Run(Action test)
         {
             Exception failure = null;
-            Thread thread = new Thread(delegate ()
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            tests.Add(delegate
             {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 try
                 {
+                    // Application.Run puts the thread's context back when it ends
+                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                     test();
                 }
                 catch (Exception e)
                 {
                     failure = e;
                 }
+                dialogHandlers.ForEach(timer => timer.Dispose());
+                dialogHandlers.Clear();
+                done.Set();
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+            done.Wait();
             if (failure != null)
             {
                 ExceptionDispatchInfo.Capture(failure).Throw();
@@ -126,7 +176,8 @@ namespace BluStack.Tests
             Call(control, "OnClick", EventArgs.Empty);
         }
 
-        // Handles each modal form as it is shown, on the UI thread, while the form's own loop runs.
+        // Handles each modal form as it is shown, on the UI thread, while the form's own loop runs,
+        // until the test ends.
         public static System.Windows.Forms.Timer OnDialog(Action<Form> handle)
         {
             HashSet<Form> seen = new HashSet<Form>();
@@ -143,6 +194,7 @@ namespace BluStack.Tests
                 }
             };
             timer.Start();
+            dialogHandlers.Add(timer);
             return timer;
         }
 
@@ -153,6 +205,10 @@ namespace BluStack.Tests
             System.Windows.Forms.Timer timer = null;
             timer = OnDialog(delegate (Form box)
             {
+                if (box.GetType().Name != "MessageBoxForm")
+                {
+                    return;
+                }
                 texts.Add(Get<String>(box, "msgbox_text"));
                 if (texts.Count == answers.Length)
                 {
