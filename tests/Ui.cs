@@ -25,6 +25,8 @@ namespace BluStack.Tests
         // A copy of the stand-in's sample world in stubs/world, for the tests to change.
         public static readonly String World = Path.Combine(Root, "world");
         private static readonly String standInLog = Path.Combine(Root, "stderr.log");
+        private static readonly BlockingCollection<Action> tests = new BlockingCollection<Action>();
+        private static readonly List<System.Windows.Forms.Timer> dialogHandlers = new List<System.Windows.Forms.Timer>();
 
         [DllImport("libc")]
         private static extern int open(String path, int flags, int mode);
@@ -39,6 +41,8 @@ namespace BluStack.Tests
                 Directory.Delete(Root, true);
             }
             Directory.CreateDirectory(Root);
+            // the program's working folder, where the FTP dialog's downloads land under Mono
+            Environment.CurrentDirectory = Root;
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
             CopyFolder(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "world"), World);
             Environment.SetEnvironmentVariable("BLUSTACK_DEVICES", Path.Combine(World, "devices"));
@@ -57,7 +61,7 @@ namespace BluStack.Tests
             thread.Start();
         }
 
-        private static void CopyFolder(String from, String to)
+        public static void CopyFolder(String from, String to)
         {
             Directory.CreateDirectory(to);
             foreach (String file in Directory.GetFiles(from))
@@ -107,9 +111,6 @@ namespace BluStack.Tests
                 }
             });
         }
-
-        private static readonly BlockingCollection<Action> tests = new BlockingCollection<Action>();
-        private static readonly List<System.Windows.Forms.Timer> dialogHandlers = new List<System.Windows.Forms.Timer>();
 
         // Runs the test on the one UI thread of the whole run: Mono's WindowsFormsSynchronizationContext
         // posts to the thread that first made one.
