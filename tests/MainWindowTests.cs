@@ -311,6 +311,12 @@ namespace BluStack.Tests
         }
 
         [Fact]
+        public void ShareFolderEndsInItsOwnCatchWhereThereIsNoExplorer()
+        {
+            Ui.RunProgram(form => Ui.Click(Ui.Get<RadButton>(form, "radButton1")));
+        }
+
+        [Fact]
         public void PropertiesWithNoDeviceSelectedAsksForOne()
         {
             Ui.RunProgram(delegate (WSControllerForm form)

@@ -53,54 +53,46 @@ static int pairable;
 static int securityMode = 1;
 static int vCardPull;
 
-static int32_t SetDiscoverability(const char *call, int mode)
+static int32_t SetRadioState(const char *call, int *state, int value, const char *outcome)
 {
-    discoverability = mode;
-    fprintf(stderr, "BluStackDll: %s: %s\n", call, discoverabilityNames[discoverability]);
+    *state = value;
+    fprintf(stderr, "BluStackDll: %s: %s\n", call, outcome);
     return 0;
 }
 
 int32_t DeviceNonDiscoverable(void)
 {
-    return SetDiscoverability("DeviceNonDiscoverable", 0);
+    return SetRadioState("DeviceNonDiscoverable", &discoverability, 0, discoverabilityNames[0]);
 }
 
 int32_t DeviceLimitedDiscoverable(void)
 {
-    return SetDiscoverability("DeviceLimitedDiscoverable", 1);
+    return SetRadioState("DeviceLimitedDiscoverable", &discoverability, 1, discoverabilityNames[1]);
 }
 
 int32_t DeviceGeneralDiscoverable(void)
 {
-    return SetDiscoverability("DeviceGeneralDiscoverable", 2);
+    return SetRadioState("DeviceGeneralDiscoverable", &discoverability, 2, discoverabilityNames[2]);
 }
 
 int32_t DeviceConnectable(void)
 {
-    connectable = 1;
-    fprintf(stderr, "BluStackDll: DeviceConnectable: connectable\n");
-    return 0;
+    return SetRadioState("DeviceConnectable", &connectable, 1, "connectable");
 }
 
 int32_t DeviceNonConnectable(void)
 {
-    connectable = 0;
-    fprintf(stderr, "BluStackDll: DeviceNonConnectable: non connectable\n");
-    return 0;
+    return SetRadioState("DeviceNonConnectable", &connectable, 0, "non connectable");
 }
 
 int32_t DevicePairable(void)
 {
-    pairable = 1;
-    fprintf(stderr, "BluStackDll: DevicePairable: pairable\n");
-    return 0;
+    return SetRadioState("DevicePairable", &pairable, 1, "pairable");
 }
 
 int32_t DeviceNonPairable(void)
 {
-    pairable = 0;
-    fprintf(stderr, "BluStackDll: DeviceNonPairable: non pairable\n");
-    return 0;
+    return SetRadioState("DeviceNonPairable", &pairable, 0, "non pairable");
 }
 
 int32_t SetSecurityMode(uint16_t mode)
