@@ -172,6 +172,18 @@ static int CompareNames(const struct dirent **a, const struct dirent **b)
     return strcmp((*a)->d_name, (*b)->d_name);
 }
 
+static void FreeEntries(struct dirent **entries, int count)
+{
+    for (int i = 0; i < count; i++)
+    {
+        free(entries[i]);
+    }
+    if (count >= 0)
+    {
+        free(entries);
+    }
+}
+
 /* The devices in range: every sub-folder of BLUSTACK_DEVICES with a readable device file. */
 static int ScanWorld(Device *devices, int max)
 {
@@ -187,12 +199,8 @@ static int ScanWorld(Device *devices, int max)
         {
             count++;
         }
-        free(entries[i]);
     }
-    if (entryCount >= 0)
-    {
-        free(entries);
-    }
+    FreeEntries(entries, entryCount);
     return count;
 }
 
@@ -246,13 +254,19 @@ static int PushToInbox(const Device *device, const char *filename, char *target)
     return CopyFile(filename, target);
 }
 
+/* A file of the share folder that BLUSTACK_SHARE names. */
+static void SharePath(const char *file, const char *extension, char *path)
+{
+    const char *share = getenv("BLUSTACK_SHARE");
+    snprintf(path, PATH_MAX, "%s/%s%s", share != NULL ? share : ".", file, extension);
+}
+
 /* Receives the device's card.vcf into the share folder as "<name>.vcf". */
 static int PullCard(const Device *device, char *target)
 {
     char card[PATH_MAX + 16];
-    const char *share = getenv("BLUSTACK_SHARE");
     snprintf(card, sizeof(card), "%s/card.vcf", device->folder);
-    snprintf(target, PATH_MAX, "%s/%s.vcf", share != NULL ? share : ".", device->name);
+    SharePath(device->name, ".vcf", target);
     return CopyFile(card, target);
 }
 
@@ -346,9 +360,8 @@ int32_t ExchangeVCardOPP(const uint8_t *bdaddr)
     char own[PATH_MAX];
     char sent[PATH_MAX];
     char received[PATH_MAX];
-    const char *share = getenv("BLUSTACK_SHARE");
     AddressString(bdaddr, address);
-    snprintf(own, sizeof(own), "%s/own.vcf", share != NULL ? share : ".");
+    SharePath("own", ".vcf", own);
     if (FindDevice(bdaddr, &device) != 0 || PushToInbox(&device, own, sent) != 0 || PullCard(&device, received) != 0)
     {
         fprintf(stderr, "BluStackDll: ExchangeVCardOPP(%s): failed\n", address);
@@ -579,14 +592,7 @@ static OBEXResponse *FolderListing(char *outcome)
     }
     fputs("</folder-listing>\n", out);
     fclose(out);
-    for (int i = 0; i < count; i++)
-    {
-        free(entries[i]);
-    }
-    if (count >= 0)
-    {
-        free(entries);
-    }
+    FreeEntries(entries, count);
     OBEXResponse *response = NewResponse(OBEX_SUCCESS);
     AddBodyHeader(response, HEADER_END_OF_BODY, listing, length);
     sprintf(outcome, "folder listing of /%s, %zu bytes", session.folder[0] != 0 ? session.folder + 1 : "", length);
@@ -637,6 +643,7 @@ static OBEXResponse *Answer(Request *request, char *outcome)
     char folder[PATH_MAX + 8];
     struct stat info;
     CurrentFolder(folder, sizeof(folder));
+    snprintf(path, sizeof(path), "%s/%s", folder, request->name != NULL ? request->name : "");
     switch (request->operation)
     {
         case SET_PATH:
@@ -656,7 +663,6 @@ static OBEXResponse *Answer(Request *request, char *outcome)
             }
             else
             {
-                snprintf(path, sizeof(path), "%s/%s", folder, request->name);
                 if (stat(path, &info) != 0 || !S_ISDIR(info.st_mode))
                 {
                     strcpy(outcome, "not found");
@@ -681,7 +687,6 @@ static OBEXResponse *Answer(Request *request, char *outcome)
                 }
                 return NextBody(0, outcome);
             }
-            snprintf(path, sizeof(path), "%s/%s", folder, request->name);
             EndTransfers();
             if (stat(path, &info) != 0 || !S_ISREG(info.st_mode) || (session.get = fopen(path, "rb")) == NULL)
             {
@@ -694,7 +699,6 @@ static OBEXResponse *Answer(Request *request, char *outcome)
         case PUT:
             if (request->name != NULL && request->data == NULL)
             {
-                snprintf(path, sizeof(path), "%s/%s", folder, request->name);
                 if (unlink(path) != 0)
                 {
                     strcpy(outcome, errno == ENOENT ? "not found" : "forbidden");
@@ -706,7 +710,7 @@ static OBEXResponse *Answer(Request *request, char *outcome)
             if (request->name != NULL)
             {
                 EndTransfers();
-                snprintf(session.putPath, sizeof(session.putPath), "%s/%s", folder, request->name);
+                snprintf(session.putPath, sizeof(session.putPath), "%s", path);
                 if ((session.put = fopen(session.putPath, "wb")) == NULL)
                 {
                     strcpy(outcome, "forbidden");
