@@ -1,5 +1,6 @@
 using System;
 using System.IO.Ports;
+using System.Text;
 using System.Windows.Forms;
 using System.Security.Cryptography;
 using System.Threading;
@@ -49,15 +50,7 @@ namespace BluStack
                     break;
             }
 
-            char[] FriendlyNameAsChars = new char[cmpLength];
-
-            int j;
-            for (j = 0; j < cmpLength; j++)
-            {
-                FriendlyNameAsChars[j] = (char)FriendlyName[j];
-            }
-
-            string name = new string(FriendlyNameAsChars);
+            string name = Encoding.UTF8.GetString(FriendlyName, 0, cmpLength);
             return name;
         }
 
@@ -436,7 +429,9 @@ namespace BluStack
                 ""
             };
 
-            return String.Format("{0}", CompIdentifiers[Manufacturer[0]]);
+            int Identifier = (Manufacturer[1] << 8) + Manufacturer[0];
+
+            return String.Format("{0}", (Identifier < CompIdentifiers.Length) ? CompIdentifiers[Identifier] : "Unknown");
         }
 
         public static string GetHCIVersion(byte HCIVersio)

@@ -130,7 +130,7 @@ namespace BluStack.Tests
         }
 
         private static readonly String[] Addresses = { "00:1B:DC:0F:31:A2", "00:0D:3C:52:8E:17", "00:21:FE:A4:6B:C9" };
-        private static readonly String[] Names = { "Bob Laptop", "Carol Headset", "Alice Phone" };
+        private static readonly String[] Names = { "Bob Laptop", "Carol Kopfhörer", "Alice Phone" };
 
         private static String[] Listed(RadListBox list)
         {

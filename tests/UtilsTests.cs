@@ -22,6 +22,15 @@ namespace BluStack.Tests
             Assert.Equal(deviceType, Utils.GetDeviceType(classOfDevice));
         }
 
+        // Manufacturer identifiers as the stack hands them, least significant byte first
+        [Theory]
+        [InlineData(new byte[] { 0x0F, 0x00 }, "Broadcom Corporation")]
+        [InlineData(new byte[] { 0x2D, 0x01 }, "Unknown")]
+        public void TheManufacturerIsNamedFromItsSixteenBitIdentifier(byte[] manufacturer, String name)
+        {
+            Assert.Equal(name, Utils.GetManufacturer(manufacturer));
+        }
+
         [Fact]
         public void EachServiceClassBitIsNamed()
         {
