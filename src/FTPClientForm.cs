@@ -154,6 +154,7 @@ namespace BluStack
 
         FileStream fs;
         String fileFullPath;
+        byte[] folderListing;
         public UInt32 dataLength;
         public Int32 offset;
 
@@ -513,13 +514,20 @@ namespace BluStack
                         
                         if (fileFullPath.Equals("C:\\Windows\\Temp\\folder.xml"))
                         {
-                            if (dgFolderListing.InvokeRequired)
+                            //A listing may come in several packets: it is shown once the last one is in
+                            Array.Resize(ref folderListing, this.offset + headLength);
+                            Array.Copy(data, 0, folderListing, this.offset, headLength);
+                            this.offset += headLength;
+                            if (response.code != ObexResponseCode.Continue)
                             {
-                                this.Invoke(refreshFolderListingDelegate, new object[] { data });
-                            }
-                            else
-                            {
-                                RefreshFolderListing(data);
+                                if (dgFolderListing.InvokeRequired)
+                                {
+                                    this.Invoke(refreshFolderListingDelegate, new object[] { folderListing });
+                                }
+                                else
+                                {
+                                    RefreshFolderListing(folderListing);
+                                }
                             }
                         }
                         else
@@ -546,8 +554,23 @@ namespace BluStack
                                     success = true;
                                     fs.Close();
                                 }
-                                catch (Exception)
+                                catch (Exception e)
                                 {
+                                    //The file cannot be written: say so instead of trying again
+                                    if (fs != null)
+                                    {
+                                        fs.Close();
+                                    }
+                                    String txtLine = "ERROR: " + e.Message;
+                                    if (radtxtFTPOperationsLog.InvokeRequired)
+                                    {
+                                        this.Invoke(appendTextBoxLineDelegate, new object[] { txtLine });
+                                    }
+                                    else
+                                    {
+                                        this.AppendTextBoxLine(txtLine);
+                                    }
+                                    break;
                                 }
                             } while (!success);
                             this.offset += headLength;
@@ -1052,12 +1075,7 @@ namespace BluStack
         }
         public void RefreshFolderListing(byte[] listing)
         {
-            char[] bytes = new char[listing.Length];
-            for (int i = 0; i < bytes.Length; i++)
-            {
-                bytes[i] = (char)listing[i];
-            }
-            String xml = new String(bytes);
+            String xml = Encoding.UTF8.GetString(listing);
 
             int index1, index2, index3;
             bool dtdOn;
@@ -1074,7 +1092,7 @@ namespace BluStack
             {
                 xml = xml.Remove(index1, index2 - index1);
             }
-            byte[] listingBytes = Encoding.ASCII.GetBytes(xml);
+            byte[] listingBytes = Encoding.UTF8.GetBytes(xml);
 
             MemoryStream  dtdMemStream = new MemoryStream();
             dtdMemStream.Write(Encoding.ASCII.GetBytes(obex_folder_listing_dtd), 0, obex_folder_listing_dtd.Length);
@@ -1127,7 +1145,8 @@ namespace BluStack
                 AppendTextBoxLine("GET: " + filename);
                 FTPGet(bdaddr, obexSession.ConnectionId, filename, null);
                 lastOperation = ObexOperation.Get;
-                fileFullPath = ("C:\\Program Files\\Welsabex\\BluStack\\share\\" + filename);
+                //Only the name itself: the file is saved in the share folder
+                fileFullPath = ("C:\\Program Files\\Welsabex\\BluStack\\share\\" + filename.Substring(filename.LastIndexOfAny(new char[] { '\\', '/' }) + 1));
                 radLblFileStatus.Text = "Saving...";
                 int length = (int)dgFolderListing.Rows[e.RowIndex].Cells[2].Value;
                 SetProgressMaximum(length);
@@ -1152,7 +1171,7 @@ namespace BluStack
                 SetProgressMaximum((int)dataLength);
 
                 fileFullPath = fileInfo.FullName;
-                FileStream file = new FileStream(fileFullPath, FileMode.Open);
+                FileStream file = new FileStream(fileFullPath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 BinaryReader reader = new BinaryReader(file);
                 int headerSize = 1 /* HI */ +
                     2 /* Header LENGTH*/ +

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
@@ -126,7 +127,8 @@ namespace BluStack.Tests
             File.Delete(Share + "log.csv");
             Open(Laptop, "Bob Laptop", delegate (FTPClientForm form)
             {
-                Connect(form);
+                File.WriteAllText(Path.Combine(Root, "Café menu.txt"), "Crème brûlée");
+                Connect(form, 1024, "Documents", "Café menu.txt", "log.csv");
                 RadProgressBarElement progress = Ui.Get<RadProgressBarElement>(form, "radPBFTPStatus");
                 int progressSeen = 0;
                 long mark = Ui.Mark();
@@ -143,6 +145,15 @@ namespace BluStack.Tests
                 Assert.InRange(progressSeen, 1, 14277);
                 Assert.Equal(File.ReadAllBytes(Path.Combine(Root, "log.csv")), File.ReadAllBytes(Share + "log.csv"));
                 Assert.True(Ui.StandInSaid(mark).Split('\n').Count(line => line.Contains("of 14278 bytes")) > 1);
+
+                Listing(form, () => DoubleClick(form, "Café menu.txt"), "Documents", "Café menu.txt", "log.csv");
+                Assert.Equal("Crème brûlée", File.ReadAllText(Share + "Café menu.txt"));
+                // the saved file is open in another program: the download says why it fails, and ends
+                using (new FileStream(Share + "log.csv", FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    Listing(form, () => DoubleClick(form, "log.csv"), "Documents", "Café menu.txt", "log.csv");
+                }
+                Assert.Contains("GET: log.csv" + Environment.NewLine + "ERROR: ", Log(form));
             });
         }
 
@@ -159,7 +170,11 @@ namespace BluStack.Tests
                 DragEventArgs drag = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { local }), 0, 10, 10, DragDropEffects.Copy | DragDropEffects.Move, DragDropEffects.None);
                 Ui.Call(grid, "OnDragEnter", drag);
                 Assert.Equal(DragDropEffects.Copy, drag.Effect);
-                Listing(form, () => Ui.Call(grid, "OnDragDrop", drag), "Documents", "log.csv", "upload.txt");
+                // the file is open in another program that lets others read it
+                using (new FileStream(local, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    Listing(form, () => Ui.Call(grid, "OnDragDrop", drag), "Documents", "log.csv", "upload.txt");
+                }
                 Assert.Equal(File.ReadAllBytes(local), File.ReadAllBytes(Path.Combine(Root, "upload.txt")));
                 Assert.True(Ui.StandInSaid(mark).Split('\n').Count(line => line.StartsWith("BluStackDll: PutFTP")) > 1);
             });
@@ -253,6 +268,46 @@ namespace BluStack.Tests
                 File.Delete(Path.Combine(Root, "gone.txt"));
                 Listing(form, () => DoubleClick(form, "gone.txt"), "Documents", "log.csv");
                 Assert.Contains("GET: gone.txt" + Environment.NewLine + "STATUS: NOT FOUND", Log(form));
+            });
+        }
+
+        // An answer with one body header, laid out in native memory as the stack lays it out
+        private static FTPClientForm.OBEXResponse Answer(byte code, byte header, byte[] data)
+        {
+            byte[] value = new byte[data.Length + 16];
+            value[0] = (byte)((data.Length + 3) >> 8);
+            value[1] = (byte)(data.Length + 3);
+            data.CopyTo(value, 2);
+            IntPtr bytes = Marshal.AllocHGlobal(value.Length);
+            Marshal.Copy(value, 0, bytes, value.Length);
+            FTPClientForm.HeaderListElement element = new FTPClientForm.HeaderListElement { header = new FTPClientForm.Header { HId = header, HValue = bytes } };
+            FTPClientForm.HeaderList list = new FTPClientForm.HeaderList { HeadPtr = Native(element), Temp = new FTPClientForm.Header() };
+            return new FTPClientForm.OBEXResponse { code = code, headers = Native(list) };
+        }
+
+        private static IntPtr Native(object structure)
+        {
+            IntPtr pointer = Marshal.AllocHGlobal(Marshal.SizeOf(structure));
+            Marshal.StructureToPtr(structure, pointer, false);
+            return pointer;
+        }
+
+        [Fact]
+        public void AListingThatComesInSeveralPacketsIsShownWhole()
+        {
+            Open(Laptop, "Bob Laptop", delegate (FTPClientForm form)
+            {
+                String header = "<?xml version=\"1.0\"?>\n<!DOCTYPE folder-listing SYSTEM \"obex-folder-listing.dtd\">\n";
+                form.RefreshFolderListing(Encoding.UTF8.GetBytes(header + String.Format(FolderListingXml, "")));
+                // opened while not connected: the stand-in drops the requests, and the answer comes from here
+                DoubleClick(form, "Music");
+                byte[] listing = Encoding.UTF8.GetBytes(header + "<folder-listing version=\"1.0\"><parent-folder/><file name=\"Crème brûlée.txt\"/></folder-listing>");
+                // the first packet ends inside the two bytes of the è
+                int cut = Array.IndexOf(listing, (byte)0xA8);
+                form.ParseObexRespose(Answer(FTPClientForm.ObexResponseCode.Continue, FTPClientForm.ObexHeaderID.Body, listing.Take(cut).ToArray()));
+                Assert.Equal(new[] { "Music", "a.txt", "b.txt" }, Listed(form));
+                form.ParseObexRespose(Answer(FTPClientForm.ObexResponseCode.Success, FTPClientForm.ObexHeaderID.EndOfBody, listing.Skip(cut).ToArray()));
+                Assert.Equal(new[] { "Crème brûlée.txt" }, Listed(form));
             });
         }
 
