@@ -50,8 +50,7 @@ namespace BluStack
                     break;
             }
 
-            string name = Encoding.UTF8.GetString(FriendlyName, 0, cmpLength);
-            return name;
+            return Encoding.UTF8.GetString(FriendlyName, 0, cmpLength);
         }
 
         public static string GetServiceClass(byte[] CoD)
@@ -103,13 +102,10 @@ namespace BluStack
 
         public static string GetDeviceType(byte[] ClassOfDevice)
         {
-            byte[] CoDCopy = new byte[ClassOfDevice.Length];
-            Array.Copy(ClassOfDevice, CoDCopy, ClassOfDevice.Length);
-
             string deviceString = "";
 
-            byte Major = (byte)(CoDCopy[1] & 0x1F);
-            byte Minor = CoDCopy[0];
+            byte Major = (byte)(ClassOfDevice[1] & 0x1F);
+            byte Minor = ClassOfDevice[0];
 
             Minor >>= 2;
             
@@ -280,7 +276,7 @@ namespace BluStack
                             break;
                     }
 
-                    Minor = CoDCopy[0];
+                    Minor = ClassOfDevice[0];
                     Minor >>= 2;
                     Minor &= 0x0F;
                     switch (Minor)
@@ -431,23 +427,23 @@ namespace BluStack
 
             int Identifier = (Manufacturer[1] << 8) + Manufacturer[0];
 
-            return String.Format("{0}", (Identifier < CompIdentifiers.Length) ? CompIdentifiers[Identifier] : "Unknown");
+            return (Identifier < CompIdentifiers.Length) ? CompIdentifiers[Identifier] : "Unknown";
         }
 
-        public static string GetHCIVersion(byte HCIVersio)
+        public static string GetHCIVersion(byte HCIVersion)
         {
-            switch (HCIVersio)
+            switch (HCIVersion)
             {
                 case 0:               
-                    return String.Format("{0}", "1.0B");                    
+                    return "1.0B";
                 case 1:                    
-                    return String.Format("{0}", "1.1");
+                    return "1.1";
                 case 2:                    
-                    return String.Format("{0}", "1.2");
+                    return "1.2";
                 case 3:
-                    return String.Format("{0}", "2.0");
+                    return "2.0";
                 default:
-                    return String.Format("{0}", "Unknown");
+                    return "Unknown";
             }            
         }
         
@@ -456,15 +452,15 @@ namespace BluStack
             switch (LMPVersion)
             {
                 case 0:             
-                    return String.Format("{0}", "1.0B");                    
+                    return "1.0B";
                 case 1:                    
-                    return String.Format("{0}", "1.1");
+                    return "1.1";
                 case 2:                    
-                    return String.Format("{0}", "1.2");
+                    return "1.2";
                 case 3:
-                    return String.Format("{0}", "2.0");
+                    return "2.0";
                 default:
-                    return String.Format("{0}", "Unknown");
+                    return "Unknown";
             }
         }
 
@@ -472,14 +468,14 @@ namespace BluStack
         {
             string Version = HCIRev[1].ToString("X2") + HCIRev[0].ToString("X2");
 
-            return String.Format("{0}", Convert.ToInt32(Version, 16));
+            return Convert.ToInt32(Version, 16).ToString();
         }
 
         public static string GetLMPSubVersion(byte[] LMPRev)
         {
             string Version = LMPRev[1].ToString("X2") + LMPRev[0].ToString("X2");
 
-            return String.Format("{0}", Convert.ToInt32(Version, 16));
+            return Convert.ToInt32(Version, 16).ToString();
         }
 
         public static String ToHexString(byte[] bytes)
