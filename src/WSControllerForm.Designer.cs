@@ -25,13 +25,13 @@ namespace BluStack
             this.rBtnConnectable = new Telerik.WinControls.UI.RadCheckBox();
             this.rBtnPairable = new Telerik.WinControls.UI.RadCheckBox();
             this.rBtnSendVCard = new Telerik.WinControls.UI.RadCheckBox();
-            this.bgDeviceDiscovery = new System.Windows.Forms.GroupBox();
+            this.gBDeviceDiscovery = new System.Windows.Forms.GroupBox();
             this.rListDiscoveredDevices = new Telerik.WinControls.UI.RadListBox();
             this.menuDiscoveredDevices = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.sendFileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
             this.pullToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.echangeToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exchangeToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.sepStripMenuItem1 = new System.Windows.Forms.ToolStripSeparator();
             this.FTPClientToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
@@ -53,7 +53,7 @@ namespace BluStack
             this.gBDiscoverable.SuspendLayout();
             this.gBSecurityModes.SuspendLayout();
             this.gBConnectability.SuspendLayout();
-            this.bgDeviceDiscovery.SuspendLayout();
+            this.gBDeviceDiscovery.SuspendLayout();
             this.menuDiscoveredDevices.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -72,7 +72,7 @@ namespace BluStack
             this.radPanel1.Controls.Add(this.gBDiscoverable);
             this.radPanel1.Controls.Add(this.gBSecurityModes);
             this.radPanel1.Controls.Add(this.gBConnectability);
-            this.radPanel1.Controls.Add(this.bgDeviceDiscovery);
+            this.radPanel1.Controls.Add(this.gBDeviceDiscovery);
             this.radPanel1.Controls.Add(this.label1);
             this.radPanel1.Controls.Add(this.rLblStatus);
             this.radPanel1.Controls.Add(this.rWBDeviceOperation);
@@ -200,17 +200,17 @@ namespace BluStack
             this.rBtnSendVCard.Text = "Send vCard";
             this.rBtnSendVCard.ToggleStateChanged += new Telerik.WinControls.UI.StateChangedEventHandler(this.rBtnSendVCard_ToggleStateChanged);
             // 
-            // bgDeviceDiscovery
+            // gBDeviceDiscovery
             // 
-            this.bgDeviceDiscovery.Controls.Add(this.rListDiscoveredDevices);
-            this.bgDeviceDiscovery.Controls.Add(this.rWBDiscovery);
-            this.bgDeviceDiscovery.Controls.Add(this.rBtnDiscover);
-            this.bgDeviceDiscovery.Location = new System.Drawing.Point(12, 116);
-            this.bgDeviceDiscovery.Name = "bgDeviceDiscovery";
-            this.bgDeviceDiscovery.Size = new System.Drawing.Size(496, 272);
-            this.bgDeviceDiscovery.TabIndex = 3;
-            this.bgDeviceDiscovery.TabStop = false;
-            this.bgDeviceDiscovery.Text = "Device Discovery";
+            this.gBDeviceDiscovery.Controls.Add(this.rListDiscoveredDevices);
+            this.gBDeviceDiscovery.Controls.Add(this.rWBDiscovery);
+            this.gBDeviceDiscovery.Controls.Add(this.rBtnDiscover);
+            this.gBDeviceDiscovery.Location = new System.Drawing.Point(12, 116);
+            this.gBDeviceDiscovery.Name = "gBDeviceDiscovery";
+            this.gBDeviceDiscovery.Size = new System.Drawing.Size(496, 272);
+            this.gBDeviceDiscovery.TabIndex = 3;
+            this.gBDeviceDiscovery.TabStop = false;
+            this.gBDeviceDiscovery.Text = "Device Discovery";
             // 
             // rListDiscoveredDevices
             // 
@@ -243,7 +243,7 @@ namespace BluStack
             // 
             this.toolStripMenuItem1.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.pullToolStripMenuItem,
-            this.echangeToolStripMenuItem});
+            this.exchangeToolStripMenuItem});
             this.toolStripMenuItem1.Name = "toolStripMenuItem1";
             this.toolStripMenuItem1.Size = new System.Drawing.Size(159, 22);
             this.toolStripMenuItem1.Text = "Business Card";
@@ -255,12 +255,12 @@ namespace BluStack
             this.pullToolStripMenuItem.Text = "Pull";
             this.pullToolStripMenuItem.Click += new System.EventHandler(this.pullToolStripMenuItem_Click);
             // 
-            // echangeToolStripMenuItem
+            // exchangeToolStripMenuItem
             // 
-            this.echangeToolStripMenuItem.Name = "echangeToolStripMenuItem";
-            this.echangeToolStripMenuItem.Size = new System.Drawing.Size(124, 22);
-            this.echangeToolStripMenuItem.Text = "Exchange";
-            this.echangeToolStripMenuItem.Click += new System.EventHandler(this.exchangeToolStripMenuItem_Click);
+            this.exchangeToolStripMenuItem.Name = "exchangeToolStripMenuItem";
+            this.exchangeToolStripMenuItem.Size = new System.Drawing.Size(124, 22);
+            this.exchangeToolStripMenuItem.Text = "Exchange";
+            this.exchangeToolStripMenuItem.Click += new System.EventHandler(this.exchangeToolStripMenuItem_Click);
             // 
             // sepStripMenuItem1
             // 
@@ -383,7 +383,7 @@ namespace BluStack
             this.gBDiscoverable.ResumeLayout(false);
             this.gBSecurityModes.ResumeLayout(false);
             this.gBConnectability.ResumeLayout(false);
-            this.bgDeviceDiscovery.ResumeLayout(false);
+            this.gBDeviceDiscovery.ResumeLayout(false);
             this.menuDiscoveredDevices.ResumeLayout(false);
             this.ResumeLayout(false);
 

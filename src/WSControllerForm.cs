@@ -36,7 +36,7 @@ namespace BluStack
             public String filename;
         }
 
-        private Microsoft.Win32.RegistryKey subKey1;
+        private Microsoft.Win32.RegistryKey settingsKey;
 
         public const int NON_SECURE = 1;
         public const int SERVICE_LEVEL = 2;
@@ -66,7 +66,7 @@ namespace BluStack
         private System.Windows.Forms.GroupBox gBDiscoverable;
         private System.Windows.Forms.GroupBox gBSecurityModes;
         private System.Windows.Forms.GroupBox gBConnectability;
-        private System.Windows.Forms.GroupBox bgDeviceDiscovery;
+        private System.Windows.Forms.GroupBox gBDeviceDiscovery;
         private System.Windows.Forms.ImageList ilClassOfDevices;
         private System.Windows.Forms.ContextMenuStrip menuDiscoveredDevices;
         private System.Windows.Forms.ToolStripMenuItem sendFileToolStripMenuItem;
@@ -74,7 +74,7 @@ namespace BluStack
         private System.Windows.Forms.ToolStripMenuItem propertiesToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem1;
         private System.Windows.Forms.ToolStripMenuItem pullToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem echangeToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem exchangeToolStripMenuItem;
         private System.ComponentModel.BackgroundWorker bWDiscoverDevices;
         private System.ComponentModel.BackgroundWorker bWSendFile;
         private System.Windows.Forms.Timer TGAP104;
@@ -358,20 +358,20 @@ namespace BluStack
 
         public void SetInitialSettings()
         {
-            //use this tom pick the settings from the registry
-            this.subKey1 = m_rootKey.OpenSubKey(this.keyName + "\\" + "Settings", true);
+            //use this to pick the settings from the registry
+            this.settingsKey = m_rootKey.OpenSubKey(this.keyName + "\\" + "Settings", true);
 
             //load settings
-            if (subKey1 != null)
+            if (settingsKey != null)
             {
-                discoverability = int.Parse(subKey1.GetValue("Discoverability").ToString());
-                connectability = int.Parse(subKey1.GetValue("Connectable").ToString());
-                pairability = int.Parse(subKey1.GetValue("Pairable").ToString());
-                securityMode = int.Parse(subKey1.GetValue("SecurityMode").ToString());
+                discoverability = int.Parse(settingsKey.GetValue("Discoverability").ToString());
+                connectability = int.Parse(settingsKey.GetValue("Connectable").ToString());
+                pairability = int.Parse(settingsKey.GetValue("Pairable").ToString());
+                securityMode = int.Parse(settingsKey.GetValue("SecurityMode").ToString());
             }
             else //set default settings
             {
-                subKey1 = m_rootKey.CreateSubKey(this.keyName + "\\" + "Settings");
+                settingsKey = m_rootKey.CreateSubKey(this.keyName + "\\" + "Settings");
 
                 discoverability = NON_DISCOVERABLE;
                 connectability = NON_CONNECTABLE;
@@ -379,10 +379,10 @@ namespace BluStack
 
                 securityMode = NON_SECURE;
 
-                subKey1.SetValue("Discoverability", this.discoverability);
-                subKey1.SetValue("Connectable", this.connectability);
-                subKey1.SetValue("Pairable", this.pairability);
-                subKey1.SetValue("SecurityMode", this.securityMode);
+                settingsKey.SetValue("Discoverability", this.discoverability);
+                settingsKey.SetValue("Connectable", this.connectability);
+                settingsKey.SetValue("Pairable", this.pairability);
+                settingsKey.SetValue("SecurityMode", this.securityMode);
             }
 
             if (pairability == PAIRABLE)
@@ -468,13 +468,13 @@ namespace BluStack
                 
                 this.DiscoveredDevices = new InquiryItems[numberOfResponses];
                 
-                IntPtr pointer2 = pointer;
+                IntPtr itemPointer = pointer;
                 for (int i = 0; i < numberOfResponses; i++)
                 {
                     this.DiscoveredDevices[i] = new InquiryItems();
-                    Marshal.PtrToStructure((System.IntPtr)pointer2, this.DiscoveredDevices[i]);
-                    Marshal.DestroyStructure((System.IntPtr)pointer2, typeof(InquiryItems));
-                    pointer2 = pointer2 + Marshal.SizeOf(this.DiscoveredDevices[i]);
+                    Marshal.PtrToStructure(itemPointer, this.DiscoveredDevices[i]);
+                    Marshal.DestroyStructure(itemPointer, typeof(InquiryItems));
+                    itemPointer = itemPointer + Marshal.SizeOf(this.DiscoveredDevices[i]);
 
                     Telerik.WinControls.UI.RadListBoxItem listBoxItem = new Telerik.WinControls.UI.RadListBoxItem();
                     listBoxItem.BorderThickness = new Padding(1, 1, 1, 1);
@@ -591,7 +591,7 @@ namespace BluStack
                     this.securityMode = NON_SECURE;
                     SetSecurityMode((ushort)this.securityMode);
 
-                    subKey1.SetValue("SecurityMode", this.securityMode);
+                    settingsKey.SetValue("SecurityMode", this.securityMode);
                 }
             }
         }
@@ -605,7 +605,7 @@ namespace BluStack
                     this.securityMode = SERVICE_LEVEL;
                     SetSecurityMode((ushort)this.securityMode);
 
-                    subKey1.SetValue("SecurityMode", this.securityMode);
+                    settingsKey.SetValue("SecurityMode", this.securityMode);
                 }
             }
         }
@@ -619,7 +619,7 @@ namespace BluStack
                     this.securityMode = LINK_LEVEL;
                     SetSecurityMode((ushort)this.securityMode);
 
-                    subKey1.SetValue("SecurityMode", this.securityMode);
+                    settingsKey.SetValue("SecurityMode", this.securityMode);
                 }
             }
         }
@@ -654,7 +654,7 @@ namespace BluStack
                     connectability = NON_CONNECTABLE;
                 }
 
-                subKey1.SetValue("Connectable", connectability);
+                settingsKey.SetValue("Connectable", connectability);
             }
         }
 
@@ -673,7 +673,7 @@ namespace BluStack
                     pairability = NON_PAIRABLE;
                 }
 
-                subKey1.SetValue("Pairable", pairability);
+                settingsKey.SetValue("Pairable", pairability);
             }
         }
 
@@ -689,7 +689,7 @@ namespace BluStack
                     SetNonDiscoverable();
                     discoverability = NON_DISCOVERABLE;
 
-                    subKey1.SetValue("Discoverability", discoverability);
+                    settingsKey.SetValue("Discoverability", discoverability);
                 }
             }
         }
@@ -703,7 +703,7 @@ namespace BluStack
                     SetLimitedDiscoverable();
                     discoverability = LIMITED_DISCOVERABLE;
 
-                    subKey1.SetValue("Discoverability", discoverability);
+                    settingsKey.SetValue("Discoverability", discoverability);
 
                     // start timer
                     cumulativeTGAP104 = 60;
@@ -725,7 +725,7 @@ namespace BluStack
                     SetGeneralDiscoverable();
                     discoverability = GENERAL_DISCOVERABLE;
 
-                    subKey1.SetValue("Discoverability", discoverability);
+                    settingsKey.SetValue("Discoverability", discoverability);
                 }
             }
         }

@@ -282,7 +282,7 @@ namespace BluStack.Tests
             Ui.RunProgram(delegate (WSControllerForm form)
             {
                 DiscoverAndSelect(form, 0);
-                Ui.Click(Ui.Get<ToolStripMenuItem>(form, "echangeToolStripMenuItem"));
+                Ui.Click(Ui.Get<ToolStripMenuItem>(form, "exchangeToolStripMenuItem"));
                 Assert.Equal(File.ReadAllText(Path.Combine(Ui.World, "share", "own.vcf")), File.ReadAllText(Path.Combine(Ui.World, "devices", "computer", "inbox", "own.vcf")));
                 Assert.Equal(File.ReadAllText(Path.Combine(Ui.World, "devices", "computer", "card.vcf")), File.ReadAllText(Path.Combine(Ui.World, "share", "Bob Laptop.vcf")));
             });
