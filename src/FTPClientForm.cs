@@ -235,8 +235,7 @@ namespace BluStack
         {
             try
             {
-                int status = RegisterOBEXResponseHandler(anObexResponseHandlerDelegate);
-                return status;
+                return RegisterOBEXResponseHandler(anObexResponseHandlerDelegate);
             }
             catch (DllNotFoundException e)
             {
@@ -455,9 +454,9 @@ namespace BluStack
                     this.AppendTextBoxLine(txtLine);
                 }
             }
-            ParseObexRespose(PMsg);
+            ParseObexResponse(PMsg);
         }
-        public void ParseObexRespose(OBEXResponse response)
+        public void ParseObexResponse(OBEXResponse response)
         {
             if (lastOperation == ObexOperation.Get)
             {
@@ -579,7 +578,7 @@ namespace BluStack
                         ptr = hlistElem.next;
                     }
                 }
-                if (response.code == 0x80 + 0x10)
+                if (response.code == ObexResponseCode.Continue)
                 {
                     if (waitingAbort == true)
                     {
@@ -682,7 +681,7 @@ namespace BluStack
             }
             else if (lastOperation == ObexOperation.Put)
             {
-                if (response.code == 0x80 + 0x10)
+                if (response.code == ObexResponseCode.Continue)
                 {
                     if (waitingAbort == false)
                     {
@@ -700,7 +699,7 @@ namespace BluStack
                         }
                         else
                         {
-                            packetSize = (ushort)(obexSession.MaxObexPacketSize - (ushort)headerSize);
+                            packetSize = (ushort)(obexSession.MaxObexPacketSize - headerSize);
                             lastPacket = false;
                         }
 
@@ -923,18 +922,18 @@ namespace BluStack
         }
         private void bWConnect_DoWork(object sender, DoWorkEventArgs e)
         {
-            ObexSession r = (ObexSession ) e.Argument;
-            r.ConnectionId = (uint)FTPConnect(r.BDADDR, r.MaxObexPacketSize);
-            if (r.ConnectionId > 0 && r.ConnectionId != 0xFFFFFFFF /*AABAUL_INVALID */)
+            ObexSession session = (ObexSession)e.Argument;
+            session.ConnectionId = (uint)FTPConnect(session.BDADDR, session.MaxObexPacketSize);
+            if (session.ConnectionId > 0 && session.ConnectionId != 0xFFFFFFFF /*AABAUL_INVALID */)
             {
-                int status = FTPGetObexSession(bdaddr, ref r);
+                int status = FTPGetObexSession(bdaddr, ref session);
                 if(status != 1)
                 {
-                    FTPDisconnect(r.BDADDR, r.ConnectionId);
-                    r.ConnectionId = 0xFFFFFFFF /*AABAUL_INVALID */;
+                    FTPDisconnect(session.BDADDR, session.ConnectionId);
+                    session.ConnectionId = 0xFFFFFFFF /*AABAUL_INVALID */;
                 }
             }
-            e.Result = r;
+            e.Result = session;
         }
         private void bWConnect_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -1193,7 +1192,7 @@ namespace BluStack
                 }
                 else
                 {
-                    packetSize = (ushort)(obexSession.MaxObexPacketSize -(ushort)headerSize);
+                    packetSize = (ushort)(obexSession.MaxObexPacketSize - headerSize);
                     lastPacket = false;
                     offset = packetSize;
 
@@ -1233,15 +1232,13 @@ namespace BluStack
                 return "";
             }
 
-            String parsedDate;
             String year = date.Substring(0, 4);
             String month = date.Substring(4, 2);
             String day = date.Substring(6, 2);
             String hour = date.Substring(9, 2);
             String minute = date.Substring(11, 2);
             String second = date.Substring(13, 2);
-            parsedDate = String.Format("{0}/{1}/{2} {3}:{4}:{5}", day, month, year, hour, minute, second);
-            return parsedDate;
+            return String.Format("{0}/{1}/{2} {3}:{4}:{5}", day, month, year, hour, minute, second);
         }
         private void EnableFolderListing()
         {

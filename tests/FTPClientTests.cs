@@ -304,9 +304,9 @@ namespace BluStack.Tests
                 byte[] listing = Encoding.UTF8.GetBytes(header + "<folder-listing version=\"1.0\"><parent-folder/><file name=\"Crème brûlée.txt\"/></folder-listing>");
                 // the first packet ends inside the two bytes of the è
                 int cut = Array.IndexOf(listing, (byte)0xA8);
-                form.ParseObexRespose(Answer(FTPClientForm.ObexResponseCode.Continue, FTPClientForm.ObexHeaderID.Body, listing.Take(cut).ToArray()));
+                form.ParseObexResponse(Answer(FTPClientForm.ObexResponseCode.Continue, FTPClientForm.ObexHeaderID.Body, listing.Take(cut).ToArray()));
                 Assert.Equal(new[] { "Music", "a.txt", "b.txt" }, Listed(form));
-                form.ParseObexRespose(Answer(FTPClientForm.ObexResponseCode.Success, FTPClientForm.ObexHeaderID.EndOfBody, listing.Skip(cut).ToArray()));
+                form.ParseObexResponse(Answer(FTPClientForm.ObexResponseCode.Success, FTPClientForm.ObexHeaderID.EndOfBody, listing.Skip(cut).ToArray()));
                 Assert.Equal(new[] { "Crème brûlée.txt" }, Listed(form));
             });
         }
