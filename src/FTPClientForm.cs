@@ -527,6 +527,8 @@ namespace BluStack
                                 {
                                     RefreshFolderListing(folderListing);
                                 }
+                                //The next listing is gathered from the start, however soon it was asked for
+                                this.offset = 0;
                             }
                         }
                         else

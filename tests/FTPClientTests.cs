@@ -118,6 +118,12 @@ namespace BluStack.Tests
                 Listing(form, () => Ui.Click(Ui.Get<RadButton>(form, "radBtnUp")), "Documents", "log.csv");
                 Listing(form, () => DoubleClick(form, "Documents"), "notes.txt");
                 Listing(form, () => Ui.Click(Ui.Get<RadButton>(form, "radBtnHome")), "Documents", "log.csv");
+                // two listings asked for before the first one is answered: the second is shown as it is
+                long mark = Ui.Mark();
+                DoubleClick(form, "Documents");
+                Ui.Click(Ui.Get<RadButton>(form, "radBtnHome"));
+                Ui.Until(() => Ui.StandInSaid(mark).Split('\n').Count(line => line.Contains("folder listing of")) == 2);
+                Assert.Equal(new[] { "Documents", "log.csv" }, Listed(form));
             });
         }
 
